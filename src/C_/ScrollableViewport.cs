@@ -176,17 +176,15 @@ namespace Galactic_Aquarium
      }
 
      SpriteBatch.End();
-     SpriteBatch.Begin();
+     SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, new RasterizerState { ScissorTestEnable = true });
      SpriteBatch.GraphicsDevice.ScissorRectangle = Clip;
-     SpriteBatch.GraphicsDevice.RenderState.ScissorTestEnable = true;
 
      Origin = Position + Offset;
      Origin.Y -= m_CurrentOffset;
      m_Widgets.Draw(Origin);
 
      SpriteBatch.End();
-     SpriteBatch.Begin();
-     SpriteBatch.GraphicsDevice.RenderState.ScissorTestEnable = false;
+     SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
      if (m_CurrentOffset > 0.0f)
      {

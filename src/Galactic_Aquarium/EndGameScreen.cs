@@ -171,7 +171,7 @@ namespace Galactic_Aquarium
   List<Firework> m_Fireworks = new List<Firework>();
 
   // Sparkle sprite
-  Sprite m_SparkleSprite = null;
+  Sprite m_SparkleSprite;
 
   // Indicates if the screen has transitioned in yet or not.  Used to defer explosion processing
   bool m_HasTransitionedIn = false;
@@ -384,7 +384,10 @@ namespace Galactic_Aquarium
     m_LastMusicVolume = 0.0f;
 
    // Start playing it
-   m_WinMusicInstance = m_WinMusic.Play(m_LastMusicVolume, 0.0f, 0.0f, true);
+   m_WinMusicInstance = m_WinMusic.CreateInstance();
+   m_WinMusicInstance.Volume = m_LastMusicVolume;
+   m_WinMusicInstance.IsLooped = true;
+   m_WinMusicInstance.Play();
 
    // Modify stats based on the final values
    m_CompletedIn.ClearText();
@@ -1108,9 +1111,8 @@ namespace Galactic_Aquarium
    {
     // Restart spritebatch with scissoring
     Manager.SpriteBatch.End();
-    Manager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+    Manager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, new RasterizerState { ScissorTestEnable = true });
     Manager.SpriteBatch.GraphicsDevice.ScissorRectangle = Scissor;
-    Manager.SpriteBatch.GraphicsDevice.RenderState.ScissorTestEnable = true;
 
     // Draw widgets
     base.Draw(Offset);
@@ -1124,8 +1126,7 @@ namespace Galactic_Aquarium
 
     // Restart
     Manager.SpriteBatch.End();
-    Manager.SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
-    Manager.SpriteBatch.GraphicsDevice.RenderState.ScissorTestEnable = false;
+    Manager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
    }
   }
 

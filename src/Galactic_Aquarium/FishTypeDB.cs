@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Globalization;
+using Microsoft.Xna.Framework;
 
 namespace Galactic_Aquarium
 {
@@ -34,7 +35,7 @@ namespace Galactic_Aquarium
             GetType("Fish Food").SetIsFishFood(true);
             
             XmlDocument Doc = new XmlDocument();
-            Doc.Load("Content\\FishTypes.xml");
+            Doc.Load(TitleContainer.OpenStream("Content\\FishTypes.xml"));
             m_CategoryNames = new List<string>();
 
             XmlNode FishNode = Doc.SelectSingleNode(@"FishTypes");
@@ -132,7 +133,7 @@ namespace Galactic_Aquarium
             }
 
             XmlDocument InteractionsDoc = new XmlDocument();
-            InteractionsDoc.Load("Content\\FishInteractions.xml");
+            InteractionsDoc.Load(TitleContainer.OpenStream("Content\\FishInteractions.xml"));
             XmlNode Interactions = InteractionsDoc.SelectSingleNode(@"Interactions");
             XmlNode ParentNode = Interactions.SelectSingleNode(@"Parents");
             XmlNodeList ParentNodes = ParentNode.SelectNodes(@"Parents");

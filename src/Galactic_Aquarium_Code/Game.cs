@@ -268,7 +268,7 @@ namespace Galactic_Aquarium
             {
                 if (m_MainFont != null)
                 {
-                    SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+                    SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                     string LoadingString = "Loading...";
                     Vector2 Pos = new Vector2(1280 - 96, 720 - 96);
                     Pos.X -= m_MainFont.MeasureString(LoadingString).X;

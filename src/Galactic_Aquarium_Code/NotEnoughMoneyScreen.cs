@@ -92,11 +92,11 @@ namespace Galactic_Aquarium
 
             if (Cost > m_Game.GetCurrentTank().GetMoney())
             {
-                m_Value.DrawColour = Microsoft.Xna.Framework.Graphics.Color.Red;
+                m_Value.DrawColour = Microsoft.Xna.Framework.Color.Red;
             }
             else
             {
-                m_Value.DrawColour = Microsoft.Xna.Framework.Graphics.Color.White;
+                m_Value.DrawColour = Microsoft.Xna.Framework.Color.White;
             }
         }
 

@@ -25,7 +25,7 @@ namespace Galactic_Aquarium
         {
             graphicsDevice = Game.GraphicsDevice;
             spriteBatch = new SpriteBatch(graphicsDevice);
-            tex = new Texture2D(graphicsDevice, 1, 1, 1, TextureUsage.None, SurfaceFormat.Color);
+            tex = new Texture2D(graphicsDevice, 1, 1, false, SurfaceFormat.Color);
             tex.SetData(new Color[] { Color.White });
             width = graphicsDevice.Viewport.Width;
             height = graphicsDevice.Viewport.Height;
@@ -36,7 +36,7 @@ namespace Galactic_Aquarium
         public override void Draw(GameTime gameTime)
         {
             base.Draw(gameTime);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // not action safe: red outer boundary
             spriteBatch.Draw(tex, new Rectangle(0, 0, width, dy), notActionSafeColor);

@@ -167,7 +167,9 @@ namespace Galactic_Aquarium
 
         PlayingAudioCue NewCue = new PlayingAudioCue();
         NewCue.UpdatePosition = false;
-        NewCue.PlayingCue = mLoadedSFX[(int)SFXType].Play(mSFXVolume);
+        NewCue.PlayingCue = mLoadedSFX[(int)SFXType].CreateInstance();
+        NewCue.PlayingCue.Volume = mSFXVolume;
+        NewCue.PlayingCue.Play();
 
         mPlayingSFX.Add(NewCue);
       }
@@ -192,7 +194,9 @@ namespace Galactic_Aquarium
         NewCue.StaticPosition = true;
         NewCue.Position = Position;
 
-        NewCue.PlayingCue = mLoadedSFX[(int)SFXType].Play3D(mAudioListener, mPlayCueEmitter);
+        NewCue.PlayingCue = mLoadedSFX[(int)SFXType].CreateInstance();
+        NewCue.PlayingCue.Apply3D(mAudioListener, mPlayCueEmitter);
+        NewCue.PlayingCue.Play();
 
         mPlayingSFX.Add(NewCue);
       }
