@@ -156,6 +156,8 @@ namespace Galactic_Aquarium
             m_ButtonsToCheck.Add(new ButtonCheckInfo(Buttons.DPadLeft, Keys.Left));
             m_ButtonsToCheck.Add(new ButtonCheckInfo(Buttons.DPadRight, Keys.Right));
             m_ButtonsToCheck.Add(new ButtonCheckInfo(Buttons.A, Keys.Enter));
+            m_ButtonsToCheck.Add(new ButtonCheckInfo(Buttons.Start, Keys.Escape));
+            m_ButtonsToCheck.Add(new ButtonCheckInfo(Buttons.Back, Keys.Back));
 
             m_ButtonSprites = new Dictionary<int,Sprite>();
 
@@ -192,13 +194,12 @@ namespace Galactic_Aquarium
             m_ButtonSprites[(int)Buttons.X] = SpriteStore.GetSprite("ButtonX");
             m_ButtonSprites[(int)Buttons.Y] = SpriteStore.GetSprite("ButtonY");
 
-            m_SeaWeedEffect = Game.Content.Load<Effect>("SimpleEffect");
-
-            m_SeaWeedEffect.Parameters["PositionScale"].SetValue(new Vector2(1.0f / m_WindowSize.X, 1.0f / m_WindowSize.Y));
+            m_SeaWeedEffect = new BasicEffect(Game.GraphicsDevice) { TextureEnabled = true, VertexColorEnabled = true,
+                Projection = Matrix.CreateOrthographicOffCenter(0.0f, m_WindowSize.X, m_WindowSize.Y, 0.0f, 0.0f, 1.0f) };
 
             m_BackgroundWidgets = new WidgetCollection();
             m_Graphics = m_SpriteBatch.GraphicsDevice;
-            m_SeaWeedVertexDecl = new VertexDeclaration(m_Graphics, VertexPositionColorTexture.VertexElements);
+            m_SeaWeedVertexDecl = VertexPositionColorTexture.VertexDeclaration;
             
             CreateSeaWeed(SpriteStore);
 		}
@@ -374,7 +375,7 @@ namespace Galactic_Aquarium
 			if (m_CurrentScreen != null)
 			{
                 //draw the background
-				m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None );
+				m_SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 m_SpriteBatch.Draw(m_BackgroundTexture.Texture,
                         new Rectangle(0, 0, (int)WindowSize.X, (int)WindowSize.Y),
                         m_BackgroundTexture.SourceRectangle,
@@ -384,10 +385,7 @@ namespace Galactic_Aquarium
                 m_SpriteBatch.End();
 
                 //draw the sea weed
-                m_Graphics.VertexDeclaration = m_SeaWeedVertexDecl;
-
-                m_SeaWeedEffect.Begin();
-                m_SeaWeedEffect.Techniques[0].Passes[0].Begin();
+                m_SeaWeedEffect.Techniques[0].Passes[0].Apply();
                 Vector2 Offset = new Vector2();
 
                 m_Graphics.Textures[0] = m_SeaWeedSprite1.Texture;
@@ -402,11 +400,8 @@ namespace Galactic_Aquarium
                     Widget.Draw(Offset);
                 }
 
-                m_SeaWeedEffect.Techniques[0].Passes[0].End();
-                m_SeaWeedEffect.End();
-
                 //then the rest of the screen
-				m_SpriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None );
+				m_SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 				
 				if (m_CurrentTransition != null)
 				{
