@@ -116,7 +116,7 @@ namespace Galactic_Aquarium
                 {
                     bool padPressed = false;
                     GamePadState tempPad = GamePad.GetState(PlayerIndex.One);
-                    if (tempPad.IsButtonDown(Buttons.Start))
+                    if (tempPad.IsButtonDown(Buttons.Start) || Keyboard.GetState().IsKeyDown(Keys.Enter))
                     {
                         padPressed = true;
                         Manager.InputPad = PlayerIndex.One;
