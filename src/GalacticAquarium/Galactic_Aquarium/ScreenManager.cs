@@ -385,7 +385,7 @@ namespace Galactic_Aquarium
                 m_SpriteBatch.End();
 
                 //draw the sea weed
-                m_SeaWeedEffect.Techniques[0].Passes[0].Apply();
+                m_SeaWeedEffect.CurrentTechnique.Passes[0].Apply();
                 Vector2 Offset = new Vector2();
 
                 m_Graphics.Textures[0] = m_SeaWeedSprite1.Texture;
