@@ -1,0 +1,262 @@
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+using Xunit;
+
+namespace Galactic_Aquarium.Tests
+{
+    /// <summary>
+    /// The jobs that go from screen to screen, each from the game's own start.
+    /// </summary>
+    public class GameTests
+    {
+        [Fact]
+        public void TheGameStartsOnTheIntro()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Assert.IsType<PressStartScreen>(Driver.Current);
+                Assert.Equal(1280, Driver.Game.GraphicsDevice.PresentationParameters.BackBufferWidth);
+                Assert.Equal(720, Driver.Game.GraphicsDevice.PresentationParameters.BackBufferHeight);
+            }
+        }
+
+        [Fact]
+        public void StartLeadsFromTheIntroToTheTankAndFromTheTankToTheMainMenu()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Assert.True(Driver.Current.IsPopupShowing()); // the help on the first visit
+                Driver.CloseHelp();
+                Driver.Press(Keys.Escape);
+                Driver.WaitFor<MainMenu>();
+            }
+        }
+
+        [Fact]
+        public void MainMenuContinueGoesBackToTheScreenItWasOpenedFrom()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                Driver.Press(Keys.Right); // Shop
+                Driver.Press(Keys.A);
+                Driver.WaitFor<ShopScreen>();
+                Driver.CloseHelp();
+                Driver.Press(Keys.Back);
+                Driver.WaitFor<MainMenu>();
+                Driver.Press(Keys.A); // Continue
+                Driver.WaitFor<ShopScreen>();
+            }
+        }
+
+        [Fact]
+        public void OptionsSlidersSetTheSoundAndMusicVolumes()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                Driver.Press(Keys.Escape);
+                Driver.WaitFor<MainMenu>();
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.A); // Options
+                Driver.WaitFor<OptionsScreen>();
+                float SFXBefore = Game.Audio.SFXVolume;
+                Driver.Press(Keys.Left);
+                Assert.True(Game.Audio.SFXVolume < SFXBefore);
+                float MusicBefore = MediaPlayer.Volume;
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.Left);
+                Assert.True(MediaPlayer.Volume < MusicBefore);
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.A); // OK
+                Driver.WaitFor<MainMenu>();
+            }
+        }
+
+        [Fact]
+        public void NewGameNoKeepsTheGameAndYesStartsOverWithTheHelp()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                FishTank Tank = Driver.Game.GetCurrentTank();
+                Tank.SubtractMoney(100);
+                Driver.Press(Keys.Escape);
+                Driver.WaitFor<MainMenu>();
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.A); // New Game
+                Driver.WaitFor<ConfirmNewGame>();
+                Driver.Press(Keys.A); // No
+                Driver.WaitFor<MainMenu>();
+                Assert.Same(Tank, Driver.Game.GetCurrentTank());
+                Driver.Press(Keys.A); // New Game, still selected
+                Driver.WaitFor<ConfirmNewGame>();
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.A); // Yes
+                Driver.WaitFor<CurrentTankScreen>();
+                Assert.NotSame(Tank, Driver.Game.GetCurrentTank());
+                Assert.Equal(1000m, Driver.Game.GetCurrentTank().GetMoney());
+                Assert.True(Driver.Current.IsPopupShowing());
+            }
+        }
+
+        [Fact]
+        public void QuitInTheTrialThanksForPlayingAndWhenBoughtExits()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                bool Exited = false;
+                Driver.Game.Exiting += (Sender, Args) => Exited = true;
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                Driver.Press(Keys.Escape);
+                Driver.WaitFor<MainMenu>();
+                Driver.Press(Keys.Up); // from Continue round to Quit is not linked: go down
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.A); // Quit
+                Driver.WaitFor<ConfirmExitScreen>();
+                Driver.Press(Keys.Down);
+                Driver.Press(Keys.A); // Yes
+                Driver.WaitFor<ThanksForPlayingScreen>();
+                Driver.Press(Keys.X); // the marketplace refuses: the game's error, not a crash
+                Assert.IsType<ThanksForPlayingScreen>(Driver.Current);
+                Assert.False(Exited);
+                try
+                {
+                    Guide.IsTrialMode = false;
+                    Driver.WaitFor<MainMenu>(); // bought: back to the menu
+                    Driver.Press(Keys.A); // Quit is still selected
+                    Driver.WaitFor<ConfirmExitScreen>();
+                    Driver.Press(Keys.A); // Yes is still selected
+                    Assert.True(Exited);
+                }
+                finally
+                {
+                    Guide.IsTrialMode = true;
+                }
+            }
+        }
+
+        [Fact]
+        public void NextDayShowsTheSummaryAndContinueSavesAndGoesBackToTheTank()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                FishTypeDB Database = Driver.Game.GetFishDatabase();
+                Driver.Game.GetCurrentTank().AddSchool(new School(Database.GetType("Red Guppy"), 10));
+                Driver.NextDay();
+                Assert.Equal(1u, Driver.Game.GetPlayStats().NumDaysPlayed);
+                Assert.True(Driver.Current.IsPopupShowing()); // the summary's help, first time
+                Driver.CloseHelp();
+                Driver.Press(Keys.A); // Continue
+                Driver.WaitFor<CurrentTankScreen>();
+                Driver.RunUntil(() => File.Exists(Path.Combine(Driver.SaveFolder, "SaveGame.sav")));
+            }
+        }
+
+        [Fact]
+        public void ASavedGameComesBackWhenStartIsPressedAgain()
+        {
+            string DataHome = Path.Combine(Path.GetTempPath(), "ga-tests-" + Guid.NewGuid().ToString("N"));
+            string Saved;
+            using (GameDriver Driver = new GameDriver(DataHome))
+            {
+                Driver.StartFromIntro();
+                string Fresh = Driver.Describe();
+                Driver.CloseHelp();
+                FishTypeDB Database = Driver.Game.GetFishDatabase();
+                Driver.Game.GetCurrentTank().AddSchool(new School(Database.GetType("Red Guppy"), 10));
+                Driver.Game.GetFreezer().AddSchool(new School(Database.GetType("Blue Guppy"), Database.GetType("Red Guppy"), 3, 7, 2, 1));
+                Driver.Game.GetFreezer().GetSchool(0).SetNumDaysLeftInLimbo(2);
+                Driver.Game.GetPlayStats().FishBought[Database.GetType("Red Guppy")] = 10;
+                Driver.NextDay();
+                Driver.CloseHelp();
+                Driver.Press(Keys.A); // Continue saves
+                Driver.WaitFor<CurrentTankScreen>();
+                Driver.RunUntil(() => File.Exists(Path.Combine(Driver.SaveFolder, "SaveGame.sav")));
+                Driver.RunFor(0.5);
+                Saved = Driver.Describe();
+                Assert.NotEqual(Fresh, Saved);
+            }
+            using (GameDriver Driver = new GameDriver(DataHome))
+            {
+                Driver.StartFromIntro();
+                Assert.Equal(Saved, Driver.Describe());
+                Assert.False(Driver.Current.IsPopupShowing()); // the tank's help was seen
+            }
+        }
+
+        [Fact]
+        public void TheBreedingGuideShowsEachTypeAndTicksTheBredOnes()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                FishType RedGuppy = Driver.Game.GetFishDatabase().GetType("Red Guppy");
+                Driver.Game.GetCurrentTank().AddBredType(RedGuppy);
+                Driver.Press(Keys.Y);
+                BreedingGuide Guide = Driver.WaitFor<BreedingGuide>();
+                Driver.CloseHelp();
+                ButtonWidget First = (ButtonWidget)Guide.CurrentWidget;
+                Assert.Same(Driver.Game.GetFishDatabase().GetTypes().First(Type => Type.GetCategoryID() == 0), First.Tag);
+                Assert.Equal(1, Guide.Widgets.OfType<SpriteWidget>().Count(Widget => Widget.Visible &&
+                    Widget.GetSprite().SourceRectangle == Driver.Sprite("Tick").SourceRectangle));
+                Driver.Press(Keys.A);
+                Assert.True(Guide.IsPopupShowing()); // the type's facts
+                Driver.Press(Keys.B);
+                Driver.RunUntil(() => !Guide.IsPopupShowing());
+                Driver.Press(Keys.Y);
+                Driver.WaitFor<CurrentTankScreen>();
+            }
+        }
+
+        [Fact]
+        public void BreedingEveryTypeEndsTheGameAndAGoesBackToTheIntroWithANewGame()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                Driver.StartFromIntro();
+                Driver.CloseHelp();
+                FishTank Tank = Driver.Game.GetCurrentTank();
+                foreach (FishType Type in Driver.Game.GetFishDatabase().GetTypes().Where(Type => !Type.IsFishFood()))
+                {
+                    Tank.AddBredType(Type);
+                }
+                Driver.WaitFor<EndGameScreen>();
+                Driver.RunFor(17.0); // congratulations, days taken, then the credits scroll up
+                Driver.Press(Keys.A);
+                Driver.WaitFor<PressStartScreen>();
+                Assert.NotSame(Tank, Driver.Game.GetCurrentTank());
+            }
+        }
+
+        [Fact]
+        public void TheSeaWeedSwaysAndTheMusicPlaysBehindTheIntro()
+        {
+            using (GameDriver Driver = new GameDriver())
+            {
+                PressStartScreen Intro = Driver.Screen<PressStartScreen>(ScreenManager.Menus.IntroScreen);
+                Driver.RunUntil(() => Intro.Widgets.OfType<TextDisplay>().First().Visible);
+                // The sea weed stands on the floor, up to 256 to 320 pixels high, and its upper part sways.
+                int[] Before = Driver.Row(720 - 200);
+                Driver.RunFor(0.5);
+                Assert.NotEqual(Before, Driver.Row(720 - 200));
+                Assert.Equal(MediaState.Playing, MediaPlayer.State);
+            }
+        }
+    }
+}
