@@ -13,7 +13,7 @@ namespace ContentBuilder
     static class Program
     {
         /// <summary>Straight RGBA of a sprite that gives no colour: dark and half transparent.</summary>
-        public const uint c_DefaultColour = 0x182848A0;
+        public const uint c_DefaultColour = 0x1A1A1AA0;
         /// <summary>Straight RGBA of the fish highlights (the selected school in the tank).</summary>
         private const uint c_HighlightColour = 0x78B4FF70;
         /// <summary>A fish of SizeX x SizeY cells gets sprites of that many of the tank's 56-pixel cells.</summary>
