@@ -26,11 +26,24 @@ namespace Galactic_Aquarium.Tests
         public readonly ScreenManager Manager;
         public readonly string SaveFolder;
 
+        readonly string m_OwnDataHome;
+
         public GameDriver(string DataHome = null)
         {
-            DataHome = DataHome ?? Path.Combine(Path.GetTempPath(), "ga-tests-" + Guid.NewGuid().ToString("N"));
+            if (DataHome == null)
+            {
+                DataHome = m_OwnDataHome = NewDataHome();
+            }
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataHome);
             SaveFolder = Path.Combine(DataHome, "SavedGames", "Galactic Aquarium");
+
+            // MonoGame loads glViewport, glScissor and glMakeCurrent only while they are null: a second Game in one
+            // process would call the first, destroyed context's (a crash on EGL), so forget them.
+            Type GL = typeof(Keyboard).Assembly.GetType("MonoGame.OpenGL.GL");
+            foreach (string Name in new[] { "Viewport", "Scissor", "MakeCurrent" })
+            {
+                GL.GetField(Name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static).SetValue(null, null);
+            }
 
             Game = new Game();
             Game.RunOneFrame();
@@ -187,9 +200,18 @@ namespace Galactic_Aquarium.Tests
             return Row;
         }
 
+        public static string NewDataHome()
+        {
+            return Path.Combine(Path.GetTempPath(), "ga-tests-" + Guid.NewGuid().ToString("N"));
+        }
+
         public void Dispose()
         {
             Game.Dispose();
+            if (m_OwnDataHome != null && Directory.Exists(m_OwnDataHome))
+            {
+                Directory.Delete(m_OwnDataHome, true);
+            }
         }
     }
 }

@@ -170,7 +170,7 @@ namespace Galactic_Aquarium.Tests
         [Fact]
         public void ASavedGameComesBackWhenStartIsPressedAgain()
         {
-            string DataHome = Path.Combine(Path.GetTempPath(), "ga-tests-" + Guid.NewGuid().ToString("N"));
+            string DataHome = GameDriver.NewDataHome();
             string Saved;
             using (GameDriver Driver = new GameDriver(DataHome))
             {
@@ -197,6 +197,7 @@ namespace Galactic_Aquarium.Tests
                 Assert.Equal(Saved, Driver.Describe());
                 Assert.False(Driver.Current.IsPopupShowing()); // the tank's help was seen
             }
+            Directory.Delete(DataHome, true);
         }
 
         [Fact]
