@@ -156,14 +156,21 @@ namespace Galactic_Aquarium.Tests
                 Driver.StartFromIntro();
                 Driver.CloseHelp();
                 FishTypeDB Database = Driver.Game.GetFishDatabase();
-                Driver.Game.GetCurrentTank().AddSchool(new School(Database.GetType("Red Guppy"), 10));
+                FishType PurpleGuppy = Database.GetType("Purple Guppy"); // red and blue guppies breed purple ones
+                Driver.Game.GetCurrentTank().AddSchool(new School(Database.GetType("Red Guppy"), Database.GetType("Red Guppy"), 2, 10, 0, 0));
+                Driver.Game.GetCurrentTank().AddSchool(new School(Database.GetType("Blue Guppy"), Database.GetType("Blue Guppy"), 2, 10, 0, 0));
+                Game.Rand = new Random(7);
                 Driver.NextDay();
                 Assert.Equal(1u, Driver.Game.GetPlayStats().NumDaysPlayed);
+                Assert.True(Driver.Game.GetPlayStats().FishBred[PurpleGuppy] > 0);
                 Assert.True(Driver.Current.IsPopupShowing()); // the summary's help, first time
                 Driver.CloseHelp();
                 Driver.Press(Keys.A); // Continue
                 Driver.WaitFor<CurrentTankScreen>();
                 Driver.RunUntil(() => File.Exists(Path.Combine(Driver.SaveFolder, "SaveGame.sav")));
+                Assert.True(Driver.Current.IsPopupShowing()); // the "just bred" popup for the new type
+                Driver.Press(Keys.A);
+                Driver.RunUntil(() => !Driver.Current.IsPopupShowing());
             }
         }
 
