@@ -32,6 +32,7 @@ namespace Galactic_Aquarium
    Vector2 m_WindowSize;
 
    ScreenManager m_Manager;
+   RasterizerState m_ScissorState = new RasterizerState { ScissorTestEnable = true };
 
    public ScrollableViewport(ScreenManager Manager,
                              SpriteBatch SpriteBatch,
@@ -176,7 +177,7 @@ namespace Galactic_Aquarium
      }
 
      SpriteBatch.End();
-     SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, new RasterizerState { ScissorTestEnable = true });
+     SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, m_ScissorState);
      SpriteBatch.GraphicsDevice.ScissorRectangle = Clip;
 
      Origin = Position + Offset;

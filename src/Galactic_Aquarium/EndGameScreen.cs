@@ -173,6 +173,9 @@ namespace Galactic_Aquarium
   // Sparkle sprite
   Sprite m_SparkleSprite;
 
+  // Clips the credits to their window
+  RasterizerState m_ScissorState = new RasterizerState { ScissorTestEnable = true };
+
   // Indicates if the screen has transitioned in yet or not.  Used to defer explosion processing
   bool m_HasTransitionedIn = false;
 
@@ -1111,7 +1114,7 @@ namespace Galactic_Aquarium
    {
     // Restart spritebatch with scissoring
     Manager.SpriteBatch.End();
-    Manager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, new RasterizerState { ScissorTestEnable = true });
+    Manager.SpriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, null, null, m_ScissorState);
     Manager.SpriteBatch.GraphicsDevice.ScissorRectangle = Scissor;
 
     // Draw widgets
