@@ -120,7 +120,6 @@ namespace Galactic_Aquarium.Tests
                 Driver.CloseHelp();
                 Driver.Press(Keys.Escape);
                 Driver.WaitFor<MainMenu>();
-                Driver.Press(Keys.Up); // from Continue round to Quit is not linked: go down
                 Driver.Press(Keys.Down);
                 Driver.Press(Keys.Down);
                 Driver.Press(Keys.Down);
