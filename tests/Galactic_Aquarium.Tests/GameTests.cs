@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -70,6 +73,10 @@ namespace Galactic_Aquarium.Tests
                 float SFXBefore = Game.Audio.SFXVolume;
                 Driver.Press(Keys.Left);
                 Assert.True(Game.Audio.SFXVolume < SFXBefore);
+                Game.Audio.PlayCue(AudioComponent.SFX.MenuClick, Vector2.Zero); // a positional sound plays at that volume too
+                List<AudioComponent.PlayingAudioCue> Playing = (List<AudioComponent.PlayingAudioCue>)typeof(AudioComponent)
+                    .GetField("mPlayingSFX", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game.Audio);
+                Assert.Equal(Game.Audio.SFXVolume, Playing[Playing.Count - 1].PlayingCue.Volume);
                 float MusicBefore = MediaPlayer.Volume;
                 Driver.Press(Keys.Down);
                 Driver.Press(Keys.Left);

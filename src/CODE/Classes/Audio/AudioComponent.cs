@@ -195,6 +195,7 @@ namespace Galactic_Aquarium
         NewCue.Position = Position;
 
         NewCue.PlayingCue = mLoadedSFX[(int)SFXType].CreateInstance();
+        NewCue.PlayingCue.Volume = mSFXVolume;
         NewCue.PlayingCue.Apply3D(mAudioListener, mPlayCueEmitter);
         NewCue.PlayingCue.Play();
 
