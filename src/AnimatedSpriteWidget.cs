@@ -112,8 +112,7 @@ namespace Galactic_Aquarium
         public override BoundingBox CalculateBoundingBox()
         {
             Vector2 size = new Vector2(m_Frames[m_CurrentFrame].SourceRectangle.Width, m_Frames[m_CurrentFrame].SourceRectangle.Height);
-            BoundingBox boundingBox = new BoundingBox(new Vector3(Position - 0.5f * size, 0.0f), new Vector3(Position + 0.5f * size, 0.0f));
-            return boundingBox;
+            return new BoundingBox(new Vector3(Position - 0.5f * size, 0.0f), new Vector3(Position + 0.5f * size, 0.0f));
         }
     }
 }

@@ -124,16 +124,16 @@ namespace Galactic_Aquarium
 
       Manager.SpriteBatch.Draw(m_WhiteSquare.Texture, FullScreen, m_WhiteSquare.SourceRectangle, FadedColour);
       
-      float PopupAngleOffset = 0.5f * (float)Math.PI;
+      float HalfPI = 0.5f * (float)Math.PI;
       float FiveEighthsPI = 0.625f * (float)Math.PI;
 
-      float PopupAngle = (float)Math.Sin(m_PopupTimer * PopupAngleOffset);
+      float PopupAngle = (float)Math.Sin(m_PopupTimer * HalfPI);
       float AngleMulti = FiveEighthsPI;
       
       if (m_ClosePopup)
       {
         PopupAngle = 1.0f - PopupAngle;
-        AngleMulti = PopupAngleOffset;
+        AngleMulti = HalfPI;
       }
        
       float OneOverSin = 1.0f / (float) Math.Sin(AngleMulti);

@@ -41,8 +41,7 @@ namespace Galactic_Aquarium
                 try
                 {
                     int Index = Sheet.GetIndex(Name);
-                    Sprite OutSprite = new Sprite(Sheet.Texture, Sheet.SourceRectangle(Index));
-                    return OutSprite;
+                    return new Sprite(Sheet.Texture, Sheet.SourceRectangle(Index));
                 }
                 catch (KeyNotFoundException)
                 {
