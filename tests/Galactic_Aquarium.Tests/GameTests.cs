@@ -12,7 +12,7 @@ using Xunit;
 namespace Galactic_Aquarium.Tests
 {
     /// <summary>
-    /// The jobs that go from screen to screen, each from the game's own start.
+    /// The game played from screen to screen, each test from the game's own start.
     /// </summary>
     public class GameTests
     {

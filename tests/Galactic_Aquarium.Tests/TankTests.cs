@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Galactic_Aquarium.Tests
 {
-    /// <summary>Jobs 3-6: the fish tank, selling, the freezer and the shop, played with keys on the real game.</summary>
+    /// <summary>The fish tank, selling, the freezer and the shop, played with keys on the real game.</summary>
     public class TankTests
     {
         // Helpers: the screens' private widgets, and keys pressed once closing popups (which ignore keys) have gone.
@@ -65,8 +65,6 @@ namespace Galactic_Aquarium.Tests
             D.CloseHelp();
         }
 
-        // Job 3
-
         [Fact]
         public void TankPagesSchoolsShowsTheirFactsAndFreezesOne()
         {
@@ -109,8 +107,6 @@ namespace Galactic_Aquarium.Tests
                 Assert.Equal(Money(96 * 5), Text(Tank, "m_CurrentValue"));
             }
         }
-
-        // Job 4, from the tank (from the freezer: below)
 
         [Fact]
         public void SellingPartOfASchoolKeepsTheRestCancelKeepsAllAndSellAllSellsAll()
@@ -157,8 +153,6 @@ namespace Galactic_Aquarium.Tests
                 Assert.Equal(Money(0), Text(D.Current, "m_CurrentValue"));
             }
         }
-
-        // Job 5, and job 4 from the freezer
 
         [Fact]
         public void FreezerSellsAndDefrostsItsSchools()
@@ -212,8 +206,6 @@ namespace Galactic_Aquarium.Tests
                 Assert.Equal(Money(50), Text(D.Current, "m_CurrentValue"));
             }
         }
-
-        // Job 6
 
         [Fact]
         public void ShopBuysWhatTheMoneyAllowsAndNotMore()
