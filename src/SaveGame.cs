@@ -97,13 +97,13 @@ namespace Galactic_Aquarium
             m_ScreensToShowHelp = 0;
             FreezerScreen FreezerScreen = (FreezerScreen)ScreenManager.GetScreen(ScreenManager.Menus.FreezerScreen);
             if (!FreezerScreen.HasShownHelp)
-                m_ScreensToShowHelp |= 1 << 6;
+                m_ScreensToShowHelp |= 1 << (int)ScreenManager.Menus.FreezerScreen;
             BreedingGuide BreedingGuide = (BreedingGuide)ScreenManager.GetScreen(ScreenManager.Menus.BreedingGuide);
             if (!BreedingGuide.HasShownHelp)
-                m_ScreensToShowHelp |= 1 << 9;
+                m_ScreensToShowHelp |= 1 << (int)ScreenManager.Menus.BreedingGuide;
             ShopScreen ShopScreen = (ShopScreen)ScreenManager.GetScreen(ScreenManager.Menus.ShopScreen);
             if (!ShopScreen.HasShownHelp)
-                m_ScreensToShowHelp |= 1 << 7;
+                m_ScreensToShowHelp |= 1 << (int)ScreenManager.Menus.ShopScreen;
 
             m_Stats = Stats;
         }
@@ -201,15 +201,15 @@ namespace Galactic_Aquarium
                 int ScreensToShowHelpOn = Reader.ReadInt32();
                 ((CurrentTankScreen)ScreenManager.GetScreen(ScreenManager.Menus.CurrentTank)).HasShownHelp = true;
                 ((SummaryScreen)ScreenManager.GetScreen(ScreenManager.Menus.Summary)).HasShownHelp = true;
-                if ((ScreensToShowHelpOn & (1 << 9)) == 0)
+                if ((ScreensToShowHelpOn & (1 << (int)ScreenManager.Menus.BreedingGuide)) == 0)
                     ((BreedingGuide)ScreenManager.GetScreen(ScreenManager.Menus.BreedingGuide)).HasShownHelp = true;
                 else
                     ((BreedingGuide)ScreenManager.GetScreen(ScreenManager.Menus.BreedingGuide)).HasShownHelp = false;
-                if ((ScreensToShowHelpOn & (1 << 6)) == 0)
+                if ((ScreensToShowHelpOn & (1 << (int)ScreenManager.Menus.FreezerScreen)) == 0)
                     ((FreezerScreen)ScreenManager.GetScreen(ScreenManager.Menus.FreezerScreen)).HasShownHelp = true;
                 else
                     ((FreezerScreen)ScreenManager.GetScreen(ScreenManager.Menus.FreezerScreen)).HasShownHelp = false;
-                if ((ScreensToShowHelpOn & (1 << 7)) == 0)
+                if ((ScreensToShowHelpOn & (1 << (int)ScreenManager.Menus.ShopScreen)) == 0)
                     ((ShopScreen)ScreenManager.GetScreen(ScreenManager.Menus.ShopScreen)).HasShownHelp = true;
                 else
                     ((ShopScreen)ScreenManager.GetScreen(ScreenManager.Menus.ShopScreen)).HasShownHelp = false;
@@ -243,8 +243,8 @@ namespace Galactic_Aquarium
         
         static School CreateSchool(SchoolInfo Info, FishTypeDB Database)
         {
-            int RealType = Info.TypeIndex & unchecked((int)0x0000FFFF);
-            int DisplayType = (Info.TypeIndex >> 16) & unchecked((int)0x0000FFFF);
+            int RealType = Info.TypeIndex & 0x0000FFFF;
+            int DisplayType = (Info.TypeIndex >> 16) & 0x0000FFFF;
 
             School NewSchool = new School(Database.GetType(RealType), Database.GetType(DisplayType),
                 Info.Age, Info.NumFish, Info.NumUnderweight, Info.NumSeriouslyUnderweight);
