@@ -76,14 +76,14 @@ namespace Galactic_Aquarium
      m_ShopButton.FlipTextureHorizontal = true;
      m_ShopButton.Text = "Shop";
      m_ShopButton.OnActivated += GoToShop;
-     m_ShopButton.Position = new Vector2(m_BGWindowPosition.X + m_BGWindowSize.X + 72, m_BGWindowPosition.Y + 112);
+     m_ShopButton.Position = new Vector2(m_BGWindowPosition.X + m_BGWindowSize.X + c_SideButtonXOffset, m_BGWindowPosition.Y + c_Row1Buttons * c_CellSize);
      Widgets.Add(m_ShopButton);
 
      m_FreezerButton = new ButtonWidget(SpriteStore, Manager.SpriteBatch, "Arrow", "Arrow Selected", Manager.MainFont);
      m_FreezerButton.TextAlignment = ButtonWidget.TextPosition.BelowMiddle;
      m_FreezerButton.Text = "Freezer";
      m_FreezerButton.OnActivated += GoToFreezer;
-     m_FreezerButton.Position = new Vector2(m_BGWindowPosition.X - 72, m_BGWindowPosition.Y + 112);
+     m_FreezerButton.Position = new Vector2(m_BGWindowPosition.X - c_SideButtonXOffset, m_BGWindowPosition.Y + c_Row1Buttons * c_CellSize);
      Widgets.Add(m_FreezerButton);
 
      ButtonWidget NextDayButton = new ButtonWidget(SpriteStore, Manager.SpriteBatch, "Arrow", "Arrow Selected", Manager.MainFont);
@@ -91,7 +91,7 @@ namespace Galactic_Aquarium
      NextDayButton.FlipTextureHorizontal = true;
      NextDayButton.Text = "Next Day";
      NextDayButton.OnActivated += GoToNextDay;
-     NextDayButton.Position = new Vector2(m_BGWindowPosition.X + m_BGWindowSize.X + 72, m_BGWindowPosition.Y + 392);
+     NextDayButton.Position = new Vector2(m_BGWindowPosition.X + m_BGWindowSize.X + c_SideButtonXOffset, m_BGWindowPosition.Y + c_Row3Buttons * c_CellSize);
      Widgets.Add(NextDayButton);
 
      m_ShopButton.NavDown = m_NextPageButton;

@@ -77,8 +77,8 @@ namespace Galactic_Aquarium
             m_TankButton.FlipTextureHorizontal = true;
             m_TankButton.Text = "Tank";
             m_TankButton.OnActivated += new ButtonWidget.Activated(GoToTank);
-            m_TankButton.Position = new Vector2(m_BGWindowPosition.X + m_BGWindowSize.X + 72,
-                m_BGWindowPosition.Y + 112);
+            m_TankButton.Position = new Vector2(m_BGWindowPosition.X + m_BGWindowSize.X + c_SideButtonXOffset,
+                m_BGWindowPosition.Y + c_Row1Buttons * c_CellSize);
             Widgets.Add(m_TankButton);
 
             //Navigation
