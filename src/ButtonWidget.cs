@@ -92,17 +92,13 @@ namespace Galactic_Aquarium
 
                 //Flip flags.
                 SpriteEffects flip = SpriteEffects.None;
-                switch(m_FlipTextureHoriz)
+                if(m_FlipTextureHoriz)
                 {
-                    case true:
-                        flip |= SpriteEffects.FlipHorizontally;
-                        break;
+                    flip |= SpriteEffects.FlipHorizontally;
                 }
-                switch(m_FlipTextureVert)
+                if(m_FlipTextureVert)
                 {
-                    case true:
-                        flip |= SpriteEffects.FlipVertically;
-                        break;
+                    flip |= SpriteEffects.FlipVertically;
                 }
 
                 //Main button sprite.
@@ -110,12 +106,12 @@ namespace Galactic_Aquarium
                                  0.0f, m_ButtonTexture.Centre, 1.0f, flip, 0.0f);
 
                 //Selection highlight.
-                Color c = new Color(1.0f, 1.0f, 1.0f, (float)Math.Sin(m_SelectedFadeTimer * 0.5f * (float)Math.PI));
+                Color FadeColour = new Color(1.0f, 1.0f, 1.0f, (float)Math.Sin(m_SelectedFadeTimer * 0.5f * (float)Math.PI));
                 if(!m_Selected)
                 {
-                    c = new Color(c, 1.0f - c.ToVector4().W);
+                    FadeColour = new Color(FadeColour, 1.0f - FadeColour.ToVector4().W);
                 }
-                SpriteBatch.Draw(m_SelectedTexture.Texture, Pos, m_SelectedTexture.SourceRectangle, c,
+                SpriteBatch.Draw(m_SelectedTexture.Texture, Pos, m_SelectedTexture.SourceRectangle, FadeColour,
                                          0.0f, m_SelectedTexture.Centre, 1.0f, flip, 0.0f);
 
                 //Button text.
@@ -174,13 +170,13 @@ namespace Galactic_Aquarium
                             break;
                     }
 
-                    Color c2 = c_UnselectedTextColour;
+                    Color TextColour = c_UnselectedTextColour;
                     if(m_Selected == true)
                     {
-                        c2 = c_SelectedTextColour;
+                        TextColour = c_SelectedTextColour;
                     }
 
-                    SpriteBatch.DrawString(m_Font, m_Text, DrawPos, c2);
+                    SpriteBatch.DrawString(m_Font, m_Text, DrawPos, TextColour);
                 }
 
                 //Overlay sprite, scaled down to fit the button.
