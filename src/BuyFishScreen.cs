@@ -117,10 +117,10 @@ namespace Galactic_Aquarium
             Vector2 TextPos = new Vector2(FishX, m_FishSprite.CalculateBoundingBox().Max.Y + c_FishPadding);
             m_Name.Position = TextPos;
 
-            TextPos.Y += c_FishPadding;
+            TextPos.Y += c_TextPadding;
             m_Value.Position = TextPos;
 
-            TextPos.Y += (c_FishPadding + 8);
+            TextPos.Y += (c_TextPadding + 8);
             m_HowManyText.Position = TextPos;
 
             TextPos.Y += 64;

@@ -142,9 +142,9 @@ namespace Galactic_Aquarium
             m_CurrentSchool = Fish;
 
             m_FishTexture.SetSprite( Fish.GetDisplayedType().GetSprite() );
-            float LeftOfFish = 0.5f * Fish.GetDisplayedType().GetSprite().SourceRectangle.Width;
-            float TopOfFish  = 0.5f * Fish.GetDisplayedType().GetSprite().SourceRectangle.Height;
-            m_FishTexture.Position = new Vector2( LeftOfFish, TopOfFish );
+            float HalfImageWidth = 0.5f * Fish.GetDisplayedType().GetSprite().SourceRectangle.Width;
+            float HalfImageHeight = 0.5f * Fish.GetDisplayedType().GetSprite().SourceRectangle.Height;
+            m_FishTexture.Position = new Vector2( HalfImageWidth, HalfImageHeight );
 
             m_Name.ClearText();
             m_Name.Append( Fish.GetDisplayedType().GetName() );
@@ -177,7 +177,7 @@ namespace Galactic_Aquarium
             m_NumSeriouslyUnderweight.Append( "Number seriously underweight: " );
             m_NumSeriouslyUnderweight.Append( Fish.GetNumSeriouslyUnderweight().ToString() );
 
-            Vector2 UpperTextLimit = new Vector2( LeftOfFish, m_FishTexture.CalculateBoundingBox().Max.Y + c_FishPadding );
+            Vector2 UpperTextLimit = new Vector2( HalfImageWidth, m_FishTexture.CalculateBoundingBox().Max.Y + c_FishPadding );
 
             m_Name.Position = UpperTextLimit;
             UpperTextLimit.Y += c_TextPadding;
@@ -192,9 +192,9 @@ namespace Galactic_Aquarium
             m_NumSeriouslyUnderweight.Position = UpperTextLimit;
             UpperTextLimit.Y += c_TextPadding;
 
-            m_UnfreezeButton.Position = new Vector2( LeftOfFish - 192.0f, UpperTextLimit.Y + 44.0f );
-            m_SellButton.Position = new Vector2( LeftOfFish, UpperTextLimit.Y + 44.00f );
-            m_CancelButton.Position = new Vector2( LeftOfFish + 192.0f, UpperTextLimit.Y + 44.00f );
+            m_UnfreezeButton.Position = new Vector2( HalfImageWidth - 192.0f, UpperTextLimit.Y + 44.0f );
+            m_SellButton.Position = new Vector2( HalfImageWidth, UpperTextLimit.Y + 44.00f );
+            m_CancelButton.Position = new Vector2( HalfImageWidth + 192.0f, UpperTextLimit.Y + 44.00f );
 
             if ( m_UnfreezeButton.Position.X < ( 4.0f * c_FishPadding ) )
             {
