@@ -44,7 +44,7 @@ namespace Galactic_Aquarium
     AudioEmitter mUpdateEmitter = new AudioEmitter();
     AudioEmitter mPlayCueEmitter = new AudioEmitter();
 
-    List<SoundEffect> mLoadedSFX = new List<SoundEffect>(10);
+    List<SoundEffect> mLoadedSFX = new List<SoundEffect>((int)SFX.MaxSFX);
     List<PlayingAudioCue> mPlayingSFX = new List<PlayingAudioCue>();
     float mSFXVolume = 1.0f;
 

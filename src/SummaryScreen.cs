@@ -37,7 +37,7 @@ namespace Galactic_Aquarium
 
             //The viewport
             m_Viewport = new ScrollableViewport(Manager, Manager.SpriteBatch, SpriteStore, Manager.WindowSize);
-            m_Viewport.Position = new Vector2(128, 134) + c_ViewportPadding;
+            m_Viewport.Position = BackgroundWindow.Position + c_ViewportPadding;
             m_Viewport.Size = BackgroundWindowSize - 2.0f * c_ViewportPadding;
             Widgets.Add(m_Viewport);
 
