@@ -36,14 +36,14 @@ namespace Galactic_Aquarium
      ButtonWidget NoButton = new ButtonWidget(SpriteStore, Manager.SpriteBatch, "Medium Long Button", "Medium Long Button Selected", Manager.MainFont);
      NoButton.Text = "No";
      NoButton.TextAlignment = ButtonWidget.TextPosition.Centre;
-     NoButton.Position = new Vector2(0.5f * Manager.WindowSize.X, ConfirmMessageB.CalculateBoundingBox().Max.Y + 64);
+     NoButton.Position = new Vector2(0.5f * Manager.WindowSize.X, ConfirmMessageB.CalculateBoundingBox().Max.Y + MainMenu.c_ButtonSpacing);
      NoButton.OnActivated += NoPressed;
      Widgets.Add(NoButton);
 
      ButtonWidget YesButton = new ButtonWidget(SpriteStore, Manager.SpriteBatch, "Medium Long Button", "Medium Long Button Selected", Manager.MainFont);
      YesButton.Text = "Yes";
      YesButton.TextAlignment = ButtonWidget.TextPosition.Centre;
-     YesButton.Position = new Vector2(0.5f * Manager.WindowSize.X, NoButton.CalculateBoundingBox().Max.Y + 64);
+     YesButton.Position = new Vector2(0.5f * Manager.WindowSize.X, NoButton.CalculateBoundingBox().Max.Y + MainMenu.c_ButtonSpacing);
      YesButton.OnActivated += YesPressed;
      Widgets.Add(YesButton);
 
@@ -52,11 +52,11 @@ namespace Galactic_Aquarium
 
      BoundingBox InnerBorder = BoundingBox.CreateMerged(ConfirmMessage.CalculateBoundingBox(), YesButton.CalculateBoundingBox());
      Vector2 Size = new Vector2(InnerBorder.Max.X - InnerBorder.Min.X, InnerBorder.Max.Y - InnerBorder.Min.Y);
-     Size.X += 64;
-     Size.Y += 64;
+     Size.X += MainMenu.c_BGWindowPadding*2;
+     Size.Y += MainMenu.c_BGWindowPadding*2;
 
      Background.Position = new Vector2(0.5f * (Manager.WindowSize.X - Size.X),
-                                       InnerBorder.Min.Y - 32);
+                                       InnerBorder.Min.Y - MainMenu.c_BGWindowPadding);
      Background.Size = Size;
      
      CurrentWidget = NoButton;

@@ -57,16 +57,16 @@ namespace Galactic_Aquarium
                 "Medium Long Button Selected", Manager.MainFont);
             OKButton.OnActivated += new ButtonWidget.Activated(OKButton_OnActivated);
             OKButton.Text = "OK";
-            OKButton.Position = new Vector2(0.5f * Manager.WindowSize.X, m_MusicVol.CalculateBoundingBox().Max.Y + 64.0f);
+            OKButton.Position = new Vector2(0.5f * Manager.WindowSize.X, m_MusicVol.CalculateBoundingBox().Max.Y + MainMenu.c_ButtonSpacing);
             Widgets.Add(OKButton);
 
             BoundingBox Box = BoundingBox.CreateMerged(SFXVolText.CalculateBoundingBox(), OKButton.CalculateBoundingBox());
 
             Vector2 BoxSize = new Vector2(Box.Max.X - Box.Min.X, Box.Max.Y - Box.Min.Y);
-            BoxSize.X += 64.0f;
-            BoxSize.Y += 64.0f;
+            BoxSize.X += MainMenu.c_BGWindowPadding*2;
+            BoxSize.Y += MainMenu.c_BGWindowPadding*2;
 
-            Frame.Position = new Vector2(0.5f * (Manager.WindowSize.X - BoxSize.X), Box.Min.Y - 32.0f);
+            Frame.Position = new Vector2(0.5f * (Manager.WindowSize.X - BoxSize.X), Box.Min.Y - MainMenu.c_BGWindowPadding);
             Frame.Size = BoxSize;
 
             m_SFXVol.NavDown = m_MusicVol;
