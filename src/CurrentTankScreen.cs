@@ -36,32 +36,32 @@ namespace Galactic_Aquarium
      ISpriteStore SpriteStore = (ISpriteStore)MainGame.Services.GetService(typeof(ISpriteStore));
 
      SpriteWidget StatInfoMoney = new SpriteWidget(Manager.SpriteBatch, SpriteStore.GetSprite("Stat Info"));
-     StatInfoMoney.Position = new Vector2(Manager.WindowSize.X * 0.50f - 300, 96);
+     StatInfoMoney.Position = new Vector2(Manager.WindowSize.X * 0.50f - 300, c_Line2BGYPos);
      Widgets.Add(StatInfoMoney);
 
      TextDisplay StatMoneyTitle = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-     StatMoneyTitle.Position = new Vector2(Manager.WindowSize.X * 0.50f - 300, 64);
+     StatMoneyTitle.Position = new Vector2(Manager.WindowSize.X * 0.50f - 300, c_Line1YPos);
      StatMoneyTitle.Append("Money");
      StatMoneyTitle.TextAlignment = TextDisplay.TextPosition.Centre;
      Widgets.Add(StatMoneyTitle);
 
      m_CurrentMoney = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-     m_CurrentMoney.Position = new Vector2(Manager.WindowSize.X * 0.50f - 300, 98);
+     m_CurrentMoney.Position = new Vector2(Manager.WindowSize.X * 0.50f - 300, c_Line2YPos);
      m_CurrentMoney.TextAlignment = TextDisplay.TextPosition.Centre;
      Widgets.Add(m_CurrentMoney);
 
      SpriteWidget StatInfoValue = new SpriteWidget(Manager.SpriteBatch, SpriteStore.GetSprite("Stat Info"));
-     StatInfoValue.Position = new Vector2(Manager.WindowSize.X * 0.50f + 300, 96);
+     StatInfoValue.Position = new Vector2(Manager.WindowSize.X * 0.50f + 300, c_Line2BGYPos);
      Widgets.Add(StatInfoValue);
 
      TextDisplay StatValueTitle = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-     StatValueTitle.Position = new Vector2(Manager.WindowSize.X * 0.50f + 300, 64);
+     StatValueTitle.Position = new Vector2(Manager.WindowSize.X * 0.50f + 300, c_Line1YPos);
      StatValueTitle.Append("Tank Value");
      StatValueTitle.TextAlignment = TextDisplay.TextPosition.Centre;
      Widgets.Add(StatValueTitle);
 
      m_CurrentValue = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-     m_CurrentValue.Position = new Vector2(Manager.WindowSize.X * 0.50f + 300, 98);
+     m_CurrentValue.Position = new Vector2(Manager.WindowSize.X * 0.50f + 300, c_Line2YPos);
      m_CurrentValue.TextAlignment = TextDisplay.TextPosition.Centre;
      Widgets.Add(m_CurrentValue);
 

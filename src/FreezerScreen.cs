@@ -36,32 +36,32 @@ namespace Galactic_Aquarium
 
             //The little stat indicators
             SpriteWidget CurMoneyWidget = new SpriteWidget(Manager.SpriteBatch, Sprites.GetSprite("Stat Info"));
-            CurMoneyWidget.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, 96);
+            CurMoneyWidget.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, c_Line2BGYPos);
             Widgets.Add(CurMoneyWidget);
 
             TextDisplay CurMoneyText = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-            CurMoneyText.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, 64);
+            CurMoneyText.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, c_Line1YPos);
             CurMoneyText.Append("Money");
             CurMoneyText.TextAlignment = TextDisplay.TextPosition.Centre;
             Widgets.Add(CurMoneyText);
 
             m_CurrentMoney = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-            m_CurrentMoney.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, 98);
+            m_CurrentMoney.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, c_Line2YPos);
             m_CurrentMoney.TextAlignment = TextDisplay.TextPosition.Centre;
             Widgets.Add(m_CurrentMoney);
 
             SpriteWidget ValueWidget = new SpriteWidget(Manager.SpriteBatch, Sprites.GetSprite("Stat Info"));
-            ValueWidget.Position = new Vector2(Manager.WindowSize.X * 0.5f + 300, 96);
+            ValueWidget.Position = new Vector2(Manager.WindowSize.X * 0.5f + 300, c_Line2BGYPos);
             Widgets.Add(ValueWidget);
 
             TextDisplay ValueText = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-            ValueText.Position = new Vector2(Manager.WindowSize.X * 0.5f + 300, 64);
+            ValueText.Position = new Vector2(Manager.WindowSize.X * 0.5f + 300, c_Line1YPos);
             ValueText.Append("Freezer Value");
             ValueText.TextAlignment = TextDisplay.TextPosition.Centre;
             Widgets.Add(ValueText);
 
             m_CurrentValue = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-            m_CurrentValue.Position = new Vector2(Manager.WindowSize.X*0.5f + 300, 98);
+            m_CurrentValue.Position = new Vector2(Manager.WindowSize.X*0.5f + 300, c_Line2YPos);
             m_CurrentValue.TextAlignment = TextDisplay.TextPosition.Centre;
             Widgets.Add(m_CurrentValue);
 

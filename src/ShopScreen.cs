@@ -50,17 +50,17 @@ namespace Galactic_Aquarium
             //Status display
             {
                 SpriteWidget StatsBox = new SpriteWidget(Manager.SpriteBatch, SpriteStore.GetSprite("Stat Info"));
-                StatsBox.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, 96.0f);
+                StatsBox.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, c_Line2BGYPos);
                 Widgets.Add(StatsBox);
 
                 TextDisplay StatsText = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-                StatsText.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, 64);
+                StatsText.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, c_Line1YPos);
                 StatsText.Append("Money");
                 StatsText.TextAlignment = TextDisplay.TextPosition.Centre;
                 Widgets.Add(StatsText);
 
                 m_CurrentMoney = new TextDisplay(Manager.SpriteBatch, Manager.MainFont);
-                m_CurrentMoney.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, 98);
+                m_CurrentMoney.Position = new Vector2(Manager.WindowSize.X * 0.5f - 300, c_Line2YPos);
                 m_CurrentMoney.TextAlignment = TextDisplay.TextPosition.Centre;
                 Widgets.Add(m_CurrentMoney);
             }
@@ -84,9 +84,9 @@ namespace Galactic_Aquarium
             Vector2 ButtonSize = new Vector2(BackgroundButton.SourceRectangle.Width, BackgroundButton.SourceRectangle.Height);
             Window BackgroundWindow = new Window(SpriteStore, Manager.SpriteBatch);
             Vector2 BackgroundWindowSize = 2.0f * c_BoxPadding;
-            BackgroundWindowSize.X += 64.0f;
+            BackgroundWindowSize.X += c_BoxXInterSpacing * (c_NumFishInX - 1);
             BackgroundWindowSize.X += ButtonSize.X * c_NumFishInX;
-            BackgroundWindowSize.Y += 32.0f;
+            BackgroundWindowSize.Y += c_BoxYInterSpacing * (c_NumFishInY - 1);
             BackgroundWindowSize.Y += ButtonSize.Y * c_NumFishInY;
             BackgroundWindow.Size = BackgroundWindowSize;
             BackgroundWindow.Position = 0.5f * (Manager.WindowSize - BackgroundWindowSize) + c_WindowOffset;
