@@ -17,14 +17,14 @@ namespace Galactic_Aquarium
         TextDisplay m_PressStart;
         Sprite m_WhiteSquare;
 
-        const float c_RenreLixFadeSpeed = 1.0f;
-        const float c_RenreLixShowTimer = 2.0f;
+        const float c_CalvaRixFadeSpeed = 1.0f;
+        const float c_CalvaRixShowTimer = 2.0f;
 
         enum Stages
         {
-            FadeInRenreLix,
-            ShowRenreLix,
-            FadeOutRenreLix,
+            FadeInCalvaRix,
+            ShowCalvaRix,
+            FadeOutCalvaRix,
 
             FadeInLogo,
             FadeOutWhite,
@@ -91,7 +91,7 @@ namespace Galactic_Aquarium
             m_PressStart.Visible = false;
             Widgets.Add(m_PressStart);
 
-            m_CurrentStage = Stages.FadeInRenreLix;
+            m_CurrentStage = Stages.FadeInCalvaRix;
         }
 
         public override void ButtonPressed(Buttons Button)
@@ -175,35 +175,35 @@ namespace Galactic_Aquarium
 
             switch (m_CurrentStage)
             {
-                case Stages.FadeInRenreLix:
+                case Stages.FadeInCalvaRix:
                     {
-                        m_Timer += (gameTime.ElapsedGameTime.Milliseconds / 1000.0f) * c_RenreLixFadeSpeed;
+                        m_Timer += (gameTime.ElapsedGameTime.Milliseconds / 1000.0f) * c_CalvaRixFadeSpeed;
 
-                        if (m_Timer >= c_RenreLixFadeSpeed)
+                        if (m_Timer >= c_CalvaRixFadeSpeed)
                         {
                             m_Timer = 0.0f;
-                            m_CurrentStage = Stages.ShowRenreLix;
+                            m_CurrentStage = Stages.ShowCalvaRix;
                         }
                     }
                     break;
 
-                case Stages.ShowRenreLix:
+                case Stages.ShowCalvaRix:
                     {
                         m_Timer += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
 
-                        if (m_Timer >= c_RenreLixShowTimer)
+                        if (m_Timer >= c_CalvaRixShowTimer)
                         {
                             m_Timer = 0.0f;
-                            m_CurrentStage = Stages.FadeOutRenreLix;
+                            m_CurrentStage = Stages.FadeOutCalvaRix;
                         }
                     }
                     break;
 
-                case Stages.FadeOutRenreLix:
+                case Stages.FadeOutCalvaRix:
                     {
-                        m_Timer += (gameTime.ElapsedGameTime.Milliseconds / 1000.0f) * c_RenreLixFadeSpeed;
+                        m_Timer += (gameTime.ElapsedGameTime.Milliseconds / 1000.0f) * c_CalvaRixFadeSpeed;
 
-                        if (m_Timer >= c_RenreLixFadeSpeed)
+                        if (m_Timer >= c_CalvaRixFadeSpeed)
                         {
                             m_Timer = 0.0f;
                             m_CalvaRixLogo.Visible = false;
@@ -276,7 +276,7 @@ namespace Galactic_Aquarium
         {
             switch (m_CurrentStage)
             {
-                case Stages.FadeInRenreLix:
+                case Stages.FadeInCalvaRix:
                     {
                         Manager.SpriteBatch.Draw(m_WhiteSquare.Texture, new Rectangle(0, 0, (int)Manager.WindowSize.X, (int)Manager.WindowSize.Y), m_WhiteSquare.SourceRectangle, Color.White);
 
@@ -284,7 +284,7 @@ namespace Galactic_Aquarium
                     }
                     break;
 
-                case Stages.ShowRenreLix:
+                case Stages.ShowCalvaRix:
                     {
                         Manager.SpriteBatch.Draw(m_WhiteSquare.Texture, new Rectangle(0, 0, (int)Manager.WindowSize.X, (int)Manager.WindowSize.Y), m_WhiteSquare.SourceRectangle, Color.White);
 
@@ -292,7 +292,7 @@ namespace Galactic_Aquarium
                     }
                     break;
 
-                case Stages.FadeOutRenreLix:
+                case Stages.FadeOutCalvaRix:
                     {
                         Manager.SpriteBatch.Draw(m_WhiteSquare.Texture, new Rectangle(0, 0, (int)Manager.WindowSize.X, (int)Manager.WindowSize.Y), m_WhiteSquare.SourceRectangle, Color.White);
                         m_CalvaRixLogo.DrawColour = new Color(1.0f, 1.0f, 1.0f, (1.0f - (float)Math.Sin(m_Timer * m_Timer * 0.5f * Math.PI)));
