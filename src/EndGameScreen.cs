@@ -890,7 +890,7 @@ namespace Galactic_Aquarium
     float Xdt = 1.0f - Spot.Timer;
 
     // Work out new y position
-    Xdt = (float) (Math.Sin(Xdt * 0.55f * Math.PI) / Math.Sin(1.727875996925089));
+    Xdt = (float) (Math.Sin(Xdt * 0.55f * Math.PI) / Math.Sin(0.55f * Math.PI));
 
     // New position reached, plus explosion event
     Vector2 NewPos = new Vector2();

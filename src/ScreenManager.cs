@@ -176,12 +176,12 @@ namespace Galactic_Aquarium
 			m_Screens[Menus.MainMenu] = new MainMenu(this);
 			m_Screens[Menus.OptionsScreen] = new OptionsScreen(this);
 			m_Screens[Menus.ConfirmExitScreen] = new ConfirmExitScreen(this);
-			m_Screens[Menus.ConfirmNewGameScreen] = new ConfirmNewGame((Game)(object)Game, this);
-			m_Screens[Menus.CurrentTank] = new CurrentTankScreen((Game)(object)Game, this);
-			m_Screens[Menus.FreezerScreen] = new FreezerScreen((Game)(object)Game, this);
-			m_Screens[Menus.ShopScreen] = new ShopScreen((Game)(object)Game, this);
-			m_Screens[Menus.Summary] = new SummaryScreen((Game)(object)Game, this);
-            m_Screens[Menus.BreedingGuide] = new BreedingGuide(((Game)(object)Game).GetFishDatabase(), this);
+			m_Screens[Menus.ConfirmNewGameScreen] = new ConfirmNewGame((Game)Game, this);
+			m_Screens[Menus.CurrentTank] = new CurrentTankScreen((Game)Game, this);
+			m_Screens[Menus.FreezerScreen] = new FreezerScreen((Game)Game, this);
+			m_Screens[Menus.ShopScreen] = new ShopScreen((Game)Game, this);
+			m_Screens[Menus.Summary] = new SummaryScreen((Game)Game, this);
+            m_Screens[Menus.BreedingGuide] = new BreedingGuide(((Game)Game).GetFishDatabase(), this);
             m_Screens[Menus.EndGameScreen] = new EndGameScreen(this);
             m_Screens[Menus.ThanksForPlayingTrial] = new ThanksForPlayingScreen(this);
 
