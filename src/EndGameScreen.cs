@@ -376,9 +376,9 @@ namespace Galactic_Aquarium
    m_Timer = 0.0f;
 
    // End game music
-   Game BoardGame = Manager.Game as Game;
+   Game MainGame = Manager.Game as Game;
    // Stop background music
-   BoardGame.StopBGMusic();
+   MainGame.StopBGMusic();
 
    // Get current ambient volume
    m_LastMusicVolume = MediaPlayer.Volume;
@@ -395,7 +395,7 @@ namespace Galactic_Aquarium
    // Modify stats based on the final values
    m_CompletedIn.ClearText();
    m_CompletedIn.Append("You bred all the fish in ");
-   m_CompletedIn.Append(BoardGame.GetPlayStats().NumDaysPlayed.ToString("N0"));
+   m_CompletedIn.Append(MainGame.GetPlayStats().NumDaysPlayed.ToString("N0"));
    m_CompletedIn.Append(" days!");
 
    // Initialise credit details
@@ -408,29 +408,29 @@ namespace Galactic_Aquarium
    m_MostFishBred.ClearText();
 
    m_NumDaysPlayed.Append("Number of days played: ");
-   m_NumDaysPlayed.Append(BoardGame.GetPlayStats().NumDaysPlayed.ToString("N0"));
+   m_NumDaysPlayed.Append(MainGame.GetPlayStats().NumDaysPlayed.ToString("N0"));
 
    SummaryScreen SummaryMenu = Manager.GetScreen(ScreenManager.Menus.Summary) as SummaryScreen;
    m_EndingNetWorth.Append("Net worth: $");
    m_EndingNetWorth.Append(SummaryMenu.CalculatedNetWorth.ToString("N0"));
 
    m_HighestNetWorth.Append("Highest net worth: $");
-   m_HighestNetWorth.Append(BoardGame.GetPlayStats().HighestNetWorth.ToString("N0"));
+   m_HighestNetWorth.Append(MainGame.GetPlayStats().HighestNetWorth.ToString("N0"));
 
    decimal TotalFishBought = 0;
-   foreach (KeyValuePair<FishType, decimal> FishBoughtInfo in BoardGame.GetPlayStats().FishBought)
+   foreach (KeyValuePair<FishType, decimal> FishBoughtInfo in MainGame.GetPlayStats().FishBought)
     TotalFishBought += FishBoughtInfo.Value;
    m_TotalNumFishBought.Append("Total number of fish bought: ");
    m_TotalNumFishBought.Append(TotalFishBought.ToString("N0"));
 
    decimal TotalFishSold = 0;
-   foreach (KeyValuePair<FishType, decimal> FishSoldInfo in BoardGame.GetPlayStats().FishSold)
+   foreach (KeyValuePair<FishType, decimal> FishSoldInfo in MainGame.GetPlayStats().FishSold)
     TotalFishSold += FishSoldInfo.Value;
    m_TotalNumFishSold.Append("Total number of fish sold: ");
    m_TotalNumFishSold.Append(TotalFishSold.ToString("N0"));
 
    decimal TotalFishBred = 0;
-   foreach (KeyValuePair<FishType, decimal> FishBredInfo in BoardGame.GetPlayStats().FishBred)
+   foreach (KeyValuePair<FishType, decimal> FishBredInfo in MainGame.GetPlayStats().FishBred)
     TotalFishBred += FishBredInfo.Value;
    m_TotalNumFishBred.Append("Total number of fish bred: ");
    m_TotalNumFishBred.Append(TotalFishBred.ToString("N0"));
@@ -494,8 +494,8 @@ namespace Galactic_Aquarium
   // Setup the fish variables
   void SetupFishInfo()
   {
-   Game BoardGame = Manager.Game as Game;
-   PlayStats Stats = BoardGame.GetPlayStats();
+   Game MainGame = Manager.Game as Game;
+   PlayStats Stats = MainGame.GetPlayStats();
 
    decimal MostFishBought = 0;
    FishType MostFishBoughtType = null;
@@ -506,7 +506,7 @@ namespace Galactic_Aquarium
    decimal MostFishBred = 0;
    FishType MostFishBredType = null;
 
-   foreach (FishType Type in BoardGame.GetFishDatabase().GetTypes())
+   foreach (FishType Type in MainGame.GetFishDatabase().GetTypes())
    {
     // Don't count fish food
     if (Type.IsFishFood() == true)
@@ -1137,8 +1137,8 @@ namespace Galactic_Aquarium
   void GoToPressStart()
   {
    // Start a new game
-   Game BoardGame = Manager.Game as Game;
-   BoardGame.StartNewGame(true);
+   Game MainGame = Manager.Game as Game;
+   MainGame.StartNewGame(true);
    Manager.SetScreen(ScreenManager.Menus.IntroScreen);
 
    // Show the begin animation
