@@ -83,7 +83,7 @@ namespace Galactic_Aquarium
         public override void Update(GameTime gameTime)
         {
             base.Update(gameTime);
-            m_CurrentTimer += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            m_CurrentTimer += (float)gameTime.ElapsedGameTime.TotalSeconds;
             while (m_CurrentTimer >= m_FrameTime)
             {
                 m_CurrentFrame++;

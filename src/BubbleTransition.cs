@@ -69,7 +69,7 @@ namespace Galactic_Aquarium
             // bubbles is tied to a sound.
             if (!m_FilledScreen)
             {
-                m_TimeToNextBubbleSound -= gameTime.ElapsedGameTime.Milliseconds * 0.001f;
+                m_TimeToNextBubbleSound -= (float)gameTime.ElapsedGameTime.TotalSeconds;
                 if (m_TimeToNextBubbleSound <= 0.0f)
                 {
                     Game.Audio.PlayCue(AudioComponent.SFX.Bubble);
@@ -80,7 +80,7 @@ namespace Galactic_Aquarium
             // Statistics for testing/debugging only
             m_NumDrawnLastFrame = m_NumDrawnThisFrame;
 
-            m_Timer += gameTime.ElapsedGameTime.Milliseconds * 0.001f * c_FillSpeed;
+            m_Timer += (float)gameTime.ElapsedGameTime.TotalSeconds * c_FillSpeed;
 
             if (m_Timer >= 1.0f)
             {

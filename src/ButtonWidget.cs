@@ -223,7 +223,7 @@ namespace Galactic_Aquarium
         {
             base.Update(gameTime);
 
-            m_SelectedFadeTimer += (float)gameTime.ElapsedGameTime.Milliseconds/1000.0f * c_FadeSpeed;
+            m_SelectedFadeTimer += (float)gameTime.ElapsedGameTime.TotalSeconds * c_FadeSpeed;
             if(m_SelectedFadeTimer > 1.0f)
             {
                 m_SelectedFadeTimer = 1.0f;

@@ -666,7 +666,7 @@ namespace Galactic_Aquarium
    m_HasTransitionedIn = true;
 
    // Work out time delta
-   float DeltaTime = (gameTime.ElapsedGameTime.Milliseconds) / 1000.0f;
+   float DeltaTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
    // Find out where we are, update appropriately
    switch (m_CurrentStage)

@@ -398,7 +398,7 @@ namespace Galactic_Aquarium
 
         public void Update(GameTime gameTime)
         {
-            float Seconds = gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            float Seconds = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             // Update each active particle.
             foreach (Particle p in m_ActiveParticles)

@@ -54,7 +54,7 @@ namespace Galactic_Aquarium
 
         override public void Update(GameTime gameTime)
         {
-            m_TimeSinceLastStep += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            m_TimeSinceLastStep += (float)gameTime.ElapsedGameTime.TotalSeconds;
             
             if (m_TimeSinceLastStep > c_SpeedUpTimer)
             {
@@ -64,7 +64,7 @@ namespace Galactic_Aquarium
             }
 
 
-            m_SelectedFadeTimer += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f * c_FadeSpeed;
+            m_SelectedFadeTimer += (float)gameTime.ElapsedGameTime.TotalSeconds * c_FadeSpeed;
             if (m_SelectedFadeTimer > 1.0f)
             {
                 m_SelectedFadeTimer = 1.0f;

@@ -88,7 +88,7 @@ namespace Galactic_Aquarium
           Speed = c_PopupCloseSpeed;
         }
 
-        m_PopupTimer += ((gameTime.ElapsedGameTime.Milliseconds) / 1000.0f) * Speed;
+        m_PopupTimer += ((float)gameTime.ElapsedGameTime.TotalSeconds) * Speed;
         if (m_PopupTimer >= 1.0f)
         {
           m_PopupTimer = 1.0f;

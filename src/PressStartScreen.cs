@@ -177,7 +177,7 @@ namespace Galactic_Aquarium
             {
                 case Stages.FadeInCalvaRix:
                     {
-                        m_Timer += (gameTime.ElapsedGameTime.Milliseconds / 1000.0f) * c_CalvaRixFadeSpeed;
+                        m_Timer += ((float)gameTime.ElapsedGameTime.TotalSeconds) * c_CalvaRixFadeSpeed;
 
                         if (m_Timer >= c_CalvaRixFadeSpeed)
                         {
@@ -189,7 +189,7 @@ namespace Galactic_Aquarium
 
                 case Stages.ShowCalvaRix:
                     {
-                        m_Timer += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                        m_Timer += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                         if (m_Timer >= c_CalvaRixShowTimer)
                         {
@@ -201,7 +201,7 @@ namespace Galactic_Aquarium
 
                 case Stages.FadeOutCalvaRix:
                     {
-                        m_Timer += (gameTime.ElapsedGameTime.Milliseconds / 1000.0f) * c_CalvaRixFadeSpeed;
+                        m_Timer += ((float)gameTime.ElapsedGameTime.TotalSeconds) * c_CalvaRixFadeSpeed;
 
                         if (m_Timer >= c_CalvaRixFadeSpeed)
                         {
@@ -218,7 +218,7 @@ namespace Galactic_Aquarium
 
                 case Stages.FadeInLogo:
                     {
-                        m_Timer += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                        m_Timer += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                         if (m_Timer >= 1.0f)
                         {
@@ -230,7 +230,7 @@ namespace Galactic_Aquarium
 
                 case Stages.FadeOutWhite:
                     {
-                        m_Timer += gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                        m_Timer += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
                         if (m_Timer >= 1.0f)
                         {

@@ -70,7 +70,7 @@ namespace Galactic_Aquarium
 
      if (m_IsSelected)
      {
-       float TimeRatio = gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+       float TimeRatio = (float)gameTime.ElapsedGameTime.TotalSeconds;
        float Distance = c_ThumbScrollSpeed * TimeRatio;
        m_CurrentOffset -=
          GamePad.GetState(m_Manager.InputPad).ThumbSticks.Left.Y * Distance;

@@ -26,7 +26,7 @@ namespace Galactic_Aquarium
 
         public override bool Update(GameTime gameTime)
         {
-            m_Timer += c_SlideSpeed * (gameTime.ElapsedGameTime.Milliseconds / 1000.0f);
+            m_Timer += c_SlideSpeed * ((float)gameTime.ElapsedGameTime.TotalSeconds);
             if (m_Timer >= 1.0f)
             {
                 m_Timer = 1.0f;

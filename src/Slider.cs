@@ -55,7 +55,7 @@ namespace Galactic_Aquarium
 
         override public void Update(GameTime gameTime)
         {
-            m_TimeSinceLastStep += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+            m_TimeSinceLastStep += (float)gameTime.ElapsedGameTime.TotalSeconds;
             
             if (m_TimeSinceLastStep > c_SpeedUpTimer)
             {
@@ -65,7 +65,7 @@ namespace Galactic_Aquarium
             }
 
 
-            m_SelectedFadeTimer += (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f * c_FadeSpeed;
+            m_SelectedFadeTimer += (float)gameTime.ElapsedGameTime.TotalSeconds * c_FadeSpeed;
             if (m_SelectedFadeTimer > 1.0f)
             {
                 m_SelectedFadeTimer = 1.0f;

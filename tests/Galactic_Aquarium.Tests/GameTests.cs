@@ -255,6 +255,14 @@ namespace Galactic_Aquarium.Tests
                 Driver.Press(Keys.A);
                 Driver.WaitFor<PressStartScreen>();
                 Assert.NotSame(Tank, Driver.Game.GetCurrentTank());
+                // The end screen's sparkles: one of a second's life is gone after a second of the game's frames.
+                ParticlePool Sparkles = new ParticlePool();
+                ParticlePool.Particle Sparkle = Sparkles.CreateParticle(new Sprite(), Vector2.Zero, Vector2.UnitX, 1.0f);
+                for (int i = 0; i < 61; ++i)
+                {
+                    Sparkles.Update(new GameTime(TimeSpan.Zero, Driver.Game.TargetElapsedTime));
+                }
+                Assert.True(Sparkle.Life <= 0.0f);
             }
         }
 
