@@ -302,6 +302,7 @@ namespace Galactic_Aquarium
 		private void UpdateInput(GameTime gameTime)
 		{
 			bool    ButtonPressed = false;
+			float   ElapsedSeconds = (float)gameTime.ElapsedGameTime.TotalSeconds; // the one repeat timer runs down once a frame
 
             foreach (ButtonCheckInfo Info in m_ButtonsToCheck)
             {
@@ -340,7 +341,8 @@ namespace Galactic_Aquarium
                     }
                     else
                     {
-                        m_PadRepeatTimer -= (float)gameTime.ElapsedGameTime.Milliseconds / 1000.0f;
+                        m_PadRepeatTimer -= ElapsedSeconds;
+                        ElapsedSeconds = 0.0f;
 
                         if (m_PadRepeatTimer <= 0.0f)
                         {

@@ -112,6 +112,24 @@ namespace Galactic_Aquarium.Tests
         }
 
         /// <summary>
+        /// Holds the keys down together until the condition holds, then lets them go.
+        /// </summary>
+        public void Hold(Func<bool> Condition, double Timeout, params Keys[] Held)
+        {
+            List<Keys> Down = (List<Keys>)s_KeysField.GetValue(null);
+            Down.AddRange(Held);
+            try
+            {
+                RunUntil(Condition, Timeout);
+            }
+            finally
+            {
+                Down.RemoveAll(Key => Held.Contains(Key));
+                Frames(2);
+            }
+        }
+
+        /// <summary>
         /// Waits on the intro until it shows "Press Start", then presses Start (Enter) and waits for the tank.
         /// </summary>
         public void StartFromIntro()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,7 +37,11 @@ namespace Galactic_Aquarium.Tests
                 Assert.True(Driver.Current.IsPopupShowing()); // the help on the first visit
                 Driver.CloseHelp();
                 Driver.Press(Keys.Escape);
-                Driver.WaitFor<MainMenu>();
+                MainMenu Menu = Driver.WaitFor<MainMenu>();
+                // Down held with Left, which the menu ignores: Down moves at once and again when it repeats, a second on.
+                Stopwatch Held = Stopwatch.StartNew();
+                Driver.Hold(() => Menu.CurrentWidget == Menu.Widgets.OfType<ButtonWidget>().ElementAt(2), 5.0, Keys.Down, Keys.Left);
+                Assert.True(Held.Elapsed.TotalSeconds > 0.9);
             }
         }
 
