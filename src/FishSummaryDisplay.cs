@@ -174,7 +174,7 @@ namespace Galactic_Aquarium
 			Sprite Sprite = m_Type.GetSprite();
 			Vector2 SpriteSize = new Vector2(Sprite.SourceRectangle.Width,Sprite.SourceRectangle.Height);
 			Vector2 TextSize = m_TextDisplay.CalculateTextSize();
-			return new BoundingBox(new Vector3(Position,0),new Vector3(Position + SpriteSize + TextSize,0));
+			return new BoundingBox(new Vector3(Position,0),new Vector3(Position + new Vector2(Math.Max(SpriteSize.X,TextSize.X),SpriteSize.Y + TextSize.Y),0));
 		}
 
 		override public void Draw(Vector2 Offset)

@@ -175,6 +175,13 @@ namespace Galactic_Aquarium.Tests
                 Assert.Equal(1u, Driver.Game.GetPlayStats().NumDaysPlayed);
                 Assert.True(Driver.Game.GetPlayStats().FishBred[PurpleGuppy] > 0);
                 Assert.True(Driver.Current.IsPopupShowing()); // the summary's help, first time
+                foreach (FishSummaryDisplay Display in Driver.Current.Widgets.OfType<ScrollableViewport>().First().Widgets.OfType<FishSummaryDisplay>())
+                {
+                    // the text stands below the fish: the box is as wide as the wider of the two
+                    TextDisplay Text = (TextDisplay)typeof(FishSummaryDisplay).GetField("m_TextDisplay", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Display);
+                    BoundingBox Box = Display.CalculateBoundingBox();
+                    Assert.Equal(Math.Max(Display.GetFishType().GetSprite().SourceRectangle.Width, Text.CalculateTextSize().X), Box.Max.X - Box.Min.X);
+                }
                 Driver.CloseHelp();
                 Driver.Press(Keys.A); // Continue
                 Driver.WaitFor<CurrentTankScreen>();
