@@ -174,6 +174,9 @@ namespace Galactic_Aquarium
                     {
                         FileStream.Close();
                         FileStream = null;
+                        // The save was there but broken: start again clean, not with half of it, and say so.
+                        StartNewGame(true);
+                        m_ScreenManager.ShowErrorPopup("The saved game could not be loaded, so a new game has been started.");
                     }
                     if (Container != null)
                     {
@@ -226,6 +229,7 @@ namespace Galactic_Aquarium
                     {
                         Container.Dispose();
                     }
+                    m_ScreenManager.ShowErrorPopup("The game could not be saved.");
                 }
             }
         }

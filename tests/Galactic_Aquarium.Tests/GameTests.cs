@@ -196,11 +196,12 @@ namespace Galactic_Aquarium.Tests
         public void ASavedGameComesBackWhenStartIsPressedAgain()
         {
             string DataHome = GameDriver.NewDataHome();
+            string Fresh;
             string Saved;
             using (GameDriver Driver = new GameDriver(DataHome))
             {
                 Driver.StartFromIntro();
-                string Fresh = Driver.Describe();
+                Fresh = Driver.Describe();
                 Driver.CloseHelp();
                 FishTypeDB Database = Driver.Game.GetFishDatabase();
                 Driver.Game.GetCurrentTank().AddSchool(new School(Database.GetType("Red Guppy"), 10));
@@ -221,6 +222,34 @@ namespace Galactic_Aquarium.Tests
                 Driver.StartFromIntro();
                 Assert.Equal(Saved, Driver.Describe());
                 Assert.False(Driver.Current.IsPopupShowing()); // the tank's help was seen
+            }
+            string SaveFile = Path.Combine(DataHome, "SavedGames", "Galactic Aquarium", "SaveGame.sav");
+            using (FileStream Stream = new FileStream(SaveFile, FileMode.Open))
+            {
+                Stream.SetLength(Stream.Length - 16); // cut off in the last of the stats
+            }
+            TextWriter Out = Console.Out;
+            StringWriter Shown = new StringWriter();
+            Console.SetOut(Shown);
+            try
+            {
+                using (GameDriver Driver = new GameDriver(DataHome))
+                {
+                    Driver.StartFromIntro();
+                    Assert.Equal(Fresh, Driver.Describe()); // a new game, not half of the old one
+                    Driver.RunUntil(() => Shown.ToString().Contains("Error: The saved game could not be loaded"));
+                    File.Delete(SaveFile);
+                    Directory.CreateDirectory(SaveFile); // no file can be written there
+                    Driver.CloseHelp();
+                    Driver.NextDay();
+                    Driver.CloseHelp();
+                    Driver.Press(Keys.A); // Continue saves
+                    Driver.RunUntil(() => Shown.ToString().Contains("Error: The game could not be saved"));
+                }
+            }
+            finally
+            {
+                Console.SetOut(Out);
             }
             Directory.Delete(DataHome, true);
         }
