@@ -75,6 +75,7 @@ namespace Galactic_Aquarium
                     catch (KeyNotFoundException)
                     {
                         // Return the sprites found so far.
+                        OutSprites = Array.FindAll(OutSprites, Found => Found.Texture != null);
                     }
                     return OutSprites;
                 }
