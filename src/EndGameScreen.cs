@@ -1146,6 +1146,7 @@ namespace Galactic_Aquarium
 
    // Stop the win music
    m_WinMusicInstance.Stop();
+   m_WinMusicInstance.Dispose();
    m_WinMusicInstance = null;
   }
 
