@@ -198,6 +198,7 @@ namespace Galactic_Aquarium.Tests
             string DataHome = GameDriver.NewDataHome();
             string Fresh;
             string Saved;
+            string SaveFile;
             using (GameDriver Driver = new GameDriver(DataHome))
             {
                 Driver.StartFromIntro();
@@ -212,7 +213,8 @@ namespace Galactic_Aquarium.Tests
                 Driver.CloseHelp();
                 Driver.Press(Keys.A); // Continue saves
                 Driver.WaitFor<CurrentTankScreen>();
-                Driver.RunUntil(() => File.Exists(Path.Combine(Driver.SaveFolder, "SaveGame.sav")));
+                SaveFile = Path.Combine(Driver.SaveFolder, "SaveGame.sav");
+                Driver.RunUntil(() => File.Exists(SaveFile));
                 Driver.RunFor(0.5);
                 Saved = Driver.Describe();
                 Assert.NotEqual(Fresh, Saved);
@@ -223,7 +225,6 @@ namespace Galactic_Aquarium.Tests
                 Assert.Equal(Saved, Driver.Describe());
                 Assert.False(Driver.Current.IsPopupShowing()); // the tank's help was seen
             }
-            string SaveFile = Path.Combine(DataHome, "SavedGames", "Galactic Aquarium", "SaveGame.sav");
             using (FileStream Stream = new FileStream(SaveFile, FileMode.Open))
             {
                 Stream.SetLength(Stream.Length - 16); // cut off in the last of the stats
